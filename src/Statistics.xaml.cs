@@ -48,5 +48,10 @@ namespace Crashdown
         {
             Game.Instance().ClearResults();
         }       
+
+        internal static void SetVisibility(UIElement element, Visibility visibility, int key1, int key2)
+        {
+            element.Visibility = visibility;
+        }
     }
 }

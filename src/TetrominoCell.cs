@@ -1,10 +1,12 @@
 using System;
+using System.IO.IsolatedStorage;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
+using Microsoft.Phone.Shell;
 
 namespace Crashdown
 {
@@ -119,5 +121,25 @@ namespace Crashdown
         }
 
         public Storyboard Storyboard { get; set; }
+
+        internal static void AddCompletedHandler(Storyboard storyboard, EventHandler handler, int key1, int key2)
+        {
+            storyboard.Completed += handler;
+        }
+
+        internal static IsolatedStorageSettings GetAppSettings(int key1, int key2)
+        {
+            return IsolatedStorageSettings.ApplicationSettings;
+        }
+
+        internal static PhoneApplicationService GetApplicationService(int key1, int key2)
+        {
+            return PhoneApplicationService.Current;
+        }
+
+        internal static TimelineCollection GetChildren(Storyboard storyboard, int key1, int key2)
+        {
+            return storyboard.Children;
+        }
     }
 }

@@ -5,6 +5,7 @@ namespace Crashdown
     using System.IO.IsolatedStorage;
     using System.Resources;
     using System.Windows;
+    using System.Windows.Media.Animation;
     using System.Windows.Navigation;
     using Microsoft.Phone.Controls;
     using Microsoft.Phone.Shell;
@@ -106,6 +107,26 @@ namespace Crashdown
             }
 
             RootFrame.Navigated -= CompleteInitializePhoneApplication;
+        }
+
+        internal static string FormatString(string format, object value, int key1, int key2)
+        {
+            return string.Format(format, value);
+        }
+
+        internal static object GetTag(FrameworkElement element, int key1, int key2)
+        {
+            return element.Tag;
+        }
+
+        internal static void SetStoryboardTarget(Timeline timeline, PropertyPath path, int key1, int key2)
+        {
+            Storyboard.SetTargetProperty(timeline, path);
+        }
+
+        internal static Duration ToDuration(TimeSpan timeSpan, int key1, int key2)
+        {
+            return new Duration(timeSpan);
         }
     }
 }
