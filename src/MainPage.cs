@@ -678,7 +678,7 @@ namespace Crashdown
         Game.Instance().LinesLeft = (int) Cell.GetApplicationService(751, 695).State[StartPage.DecodeString(567903796)];
         this.nextLine = Game.Instance().CurrentLevelData().Top - Game.Instance().LinesLeft;
         TranslateTransform transform = new TranslateTransform();
-        XamlBridge.SetTranslateY(transform, -this.cellWidth * (double) ++this.nextLine, 529, 564);
+        XamlBridge.SetTranslateY(transform, -this.cellWidth * (double) this.nextLine, 529, 564);
         this.CellCanvas.RenderTransform = (Transform) transform;
       }
       Random random = new Random();
