@@ -35,10 +35,7 @@ namespace Crashdown.Tests
             Assert.Equal("0", page.ScoreText.Text);
             Assert.Equal("Level 1", page.LevelText.Text);
             Assert.Equal("4", Phone.Find<TextBlock>("LinesLeftText").Text);
-            Host.Wait(499);
-            Assert.Empty(page.OverlayCanvas.Children);
-            Host.Wait(1);
-            Assert.Single(page.OverlayCanvas.Children);
+            Phone.AssertNextTickIn(page, 500);
         }
 
         [Fact]

@@ -62,6 +62,15 @@ namespace Crashdown.Tests
         internal static Cell CellAt(MainPage page, int row, int column) =>
             page.CellCanvas.Children.Cast<Cell>().Single(cell => Of(cell).row == row && Of(cell).col == column && !Of(cell).isRemoved);
 
+        // The timer's next tick is due in that many milliseconds: a preview cell appears then and not before.
+        internal static void AssertNextTickIn(MainPage page, double milliseconds)
+        {
+            Host.Wait(milliseconds - 1);
+            Assert.Empty(page.OverlayCanvas.Children);
+            Host.Wait(1);
+            Assert.Single(page.OverlayCanvas.Children);
+        }
+
         // Each cell from the given row up: "row,column:colour@left,top".
         internal static string[] Cells(MainPage page, int fromRow = FirstVisibleRow) => page.CellCanvas.Children
             .Where(cell => Of(cell).row >= fromRow)

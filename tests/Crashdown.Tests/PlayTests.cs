@@ -95,10 +95,7 @@ namespace Crashdown.Tests
             Assert.Equal("Level 2", page.LevelText.Text);
             Assert.Equal(41 * 8, page.CellCanvas.Children.Count);
             Assert.Equal(9, Game.Instance().LinesLeft);
-            Host.Wait(449);
-            Assert.Empty(page.OverlayCanvas.Children);
-            Host.Wait(1);
-            Assert.Single(page.OverlayCanvas.Children);
+            Phone.AssertNextTickIn(page, 450);
         }
 
         [Fact]
@@ -181,7 +178,6 @@ namespace Crashdown.Tests
         }
 
         [Theory]
-        [InlineData(2, 5, 9, 4, 450, 5)]
         [InlineData(5, 5, 16, 5, 400, 3)]
         [InlineData(16, 11, 30, 5, 150, 3)]
         public void EachLevelHasItsRowsColoursLinesAndSpeed(int level, int rows, int lines, int colours, int interval, int bonusEvery)
@@ -196,10 +192,7 @@ namespace Crashdown.Tests
             Assert.Equal(colours, cells.Where(cell => cell.colIndex < 100).Select(cell => cell.colIndex).Distinct().Count());
             Assert.All(cells.GroupBy(cell => cell.row), row => Assert.Equal(row.Key % bonusEvery == 0 ? 1 : 0, row.Count(cell => cell.colIndex == 100)));
             Assert.Equal(lines, Game.Instance().LinesLeft);
-            Host.Wait(interval - 1);
-            Assert.Empty(page.OverlayCanvas.Children);
-            Host.Wait(1);
-            Assert.Single(page.OverlayCanvas.Children);
+            Phone.AssertNextTickIn(page, interval);
         }
     }
 }
