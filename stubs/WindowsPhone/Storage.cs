@@ -23,7 +23,7 @@ namespace System.IO.IsolatedStorage
 
         public void Save() => File.WriteAllText(FileName, JsonSerializer.Serialize(this.ToDictionary(
             setting => setting.Key,
-            setting => new[] { setting.Value.GetType().AssemblyQualifiedName, JsonSerializer.Serialize(setting.Value, setting.Value.GetType(), Options) })));
+            setting => new object[] { $"{setting.Value.GetType().FullName}, {setting.Value.GetType().Assembly.GetName().Name}", setting.Value }), Options));
 
         // The next launch reads the file again.
         internal static void Forget() => applicationSettings = null;
@@ -33,8 +33,8 @@ namespace System.IO.IsolatedStorage
             IsolatedStorageSettings settings = new IsolatedStorageSettings();
             if (File.Exists(FileName))
             {
-                foreach (KeyValuePair<string, string[]> setting in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FileName)))
-                    settings[setting.Key] = JsonSerializer.Deserialize(setting.Value[1], Type.GetType(setting.Value[0]), Options);
+                foreach (KeyValuePair<string, JsonElement[]> setting in JsonSerializer.Deserialize<Dictionary<string, JsonElement[]>>(File.ReadAllText(FileName)))
+                    settings[setting.Key] = setting.Value[1].Deserialize(Type.GetType(setting.Value[0].GetString()), Options);
             }
             return settings;
         }
