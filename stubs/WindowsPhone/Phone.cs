@@ -17,8 +17,6 @@ namespace System.Windows.Navigation
             this.frame = frame;
         }
 
-        public bool CanGoBack => frame.CanGoBack;
-
         public bool Navigate(Uri source) => frame.Navigate(source);
 
         public void GoBack() => frame.GoBack();
@@ -42,8 +40,6 @@ namespace System.Windows.Navigation
     public class NavigationFailedEventArgs : EventArgs
     {
         public Uri Uri { get; internal set; }
-
-        public bool Handled { get; set; }
     }
 
     public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);

@@ -43,7 +43,7 @@ namespace System.Windows.Threading
                 {
                     next.Run();
                 }
-                catch (Exception exception) when (Application.Current?.Handle(exception) == true)
+                catch (Exception) when (Application.Current?.Handle() == true)
                 {
                 }
             }

@@ -195,9 +195,9 @@ namespace System.Windows
 
         public static void LoadComponent(object component, Uri resourceLocator) => Xaml.Build(component, Xaml.Read(resourceLocator));
 
-        internal bool Handle(Exception exception)
+        internal bool Handle()
         {
-            ApplicationUnhandledExceptionEventArgs args = new ApplicationUnhandledExceptionEventArgs { ExceptionObject = exception };
+            ApplicationUnhandledExceptionEventArgs args = new ApplicationUnhandledExceptionEventArgs();
             UnhandledException?.Invoke(this, args);
             return args.Handled;
         }
@@ -205,8 +205,6 @@ namespace System.Windows
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
     {
-        public Exception ExceptionObject { get; set; }
-
         public bool Handled { get; set; }
     }
 
