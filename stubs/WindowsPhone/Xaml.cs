@@ -35,20 +35,25 @@ namespace System.Windows.Markup
 
     internal static class Xaml
     {
-        private const string X = "http://schemas.microsoft.com/winfx/2006/xaml";
+        private static readonly XName Class = XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml");
+
+        // Each view is read once, and left unchanged by the elements built from it.
+        private static readonly Dictionary<string, XElement> views = new Dictionary<string, XElement>();
 
         // "/Crashdown;component/MainPage.xaml" or "/MainPage.xaml" (the application's own): an embedded resource named by file name.
         internal static XElement Read(Uri uri)
         {
+            if (views.TryGetValue(uri.OriginalString, out XElement view))
+                return view;
             string[] parts = uri.OriginalString.TrimStart('/').Split(";component/");
             Assembly assembly = parts.Length > 1 ? Assembly.Load(parts[0]) : Application.Current.GetType().Assembly;
             using Stream stream = assembly.GetManifestResourceStream(Path.GetFileName(parts.Last()));
-            return stream == null ? null : XElement.Load(stream);
+            return views[uri.OriginalString] = stream == null ? null : XElement.Load(stream);
         }
 
         internal static Type ClassOf(Uri uri)
         {
-            string name = (string)Read(uri)?.Attribute(XName.Get("Class", X));
+            string name = (string)Read(uri)?.Attribute(Class);
             return name == null ? null : Find(name);
         }
 
@@ -60,7 +65,7 @@ namespace System.Windows.Markup
         {
             if (target is FrameworkElement framework)
                 framework.NameScope ??= scope;
-            foreach (XAttribute attribute in element.Attributes().Where(attribute => !attribute.IsNamespaceDeclaration && attribute.Name != XName.Get("Class", X)))
+            foreach (XAttribute attribute in element.Attributes().Where(attribute => !attribute.IsNamespaceDeclaration && attribute.Name != Class))
             {
                 string name = attribute.Name.LocalName;
                 if (name == "Name")
@@ -72,6 +77,7 @@ namespace System.Windows.Markup
                 else
                     Set(target, name, attribute.Value);
             }
+            object Child(XElement child) => Build(Create(child), child, component, scope);
             foreach (XElement child in element.Elements())
             {
                 string[] parts = child.Name.LocalName.Split('.');
@@ -79,12 +85,12 @@ namespace System.Windows.Markup
                 {
                     IList list = (IList)target.GetType().GetProperty(parts[1]).GetValue(target);
                     foreach (XElement item in child.Elements())
-                        list.Add(Build(Create(item), item, component, scope));
+                        list.Add(Child(item));
                 }
                 else if (target is Panel panel)
-                    panel.Children.Add((UIElement)Build(Create(child), child, component, scope));
+                    panel.Children.Add((UIElement)Child(child));
                 else
-                    target.GetType().GetProperty("Content").SetValue(target, Build(Create(child), child, component, scope));
+                    target.GetType().GetProperty("Content").SetValue(target, Child(child));
             }
             return target;
         }
