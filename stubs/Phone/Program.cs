@@ -12,8 +12,9 @@ for (string line; Host.Running && (line = Console.ReadLine()) != null;)
 {
     string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
     string command = words.FirstOrDefault(), argument = words.ElementAtOrDefault(1);
-    UIElement element = command != "show" && command != "tap" ? null : argument == null ? Host.Page : Find(argument);
-    if ((command == "show" || command == "tap") && element == null)
+    bool onElement = command == "show" || command == "tap";
+    UIElement element = !onElement ? null : argument == null ? Host.Page : Find(argument);
+    if (onElement && element == null)
         Console.WriteLine("no element " + argument);
     else if (command == "show")
         Show(element, PathOf(element));
