@@ -23,17 +23,17 @@ namespace Crashdown
       XamlBridge.LoadXamlComponent((object) this, new Uri("/Crashdown;component/StartPage.xaml", UriKind.Relative), 961, 923);
     }
 
-    internal static void SetDataContext(FrameworkElement element, object context, int first, int second)
+    internal static void SetDataContext(FrameworkElement element, object context, int key1, int key2)
     {
       element.DataContext = context;
     }
 
-    internal static void SetIndeterminate(ProgressBar progressBar, bool indeterminate, int first, int second)
+    internal static void SetIndeterminate(ProgressBar progressBar, bool indeterminate, int key1, int key2)
     {
       progressBar.IsIndeterminate = indeterminate;
     }
 
-    internal static MessageBoxResult ShowMessage(string text, string caption, MessageBoxButton button, int first, int second)
+    internal static MessageBoxResult ShowMessage(string text, string caption, MessageBoxButton button, int key1, int key2)
     {
       return MessageBox.Show(text, caption, button);
     }
