@@ -101,8 +101,11 @@ namespace System.Windows.Media.Animation
 
         public event EventHandler Completed;
 
-        // How long it runs: its own duration, else what it holds (an animation's automatic duration is one second).
-        internal virtual TimeSpan Length => Duration.HasTimeSpan ? Duration.TimeSpan : TimeSpan.FromSeconds(1);
+        // How long it runs: its own duration, else its automatic one.
+        internal TimeSpan Length => Duration.HasTimeSpan ? Duration.TimeSpan : AutomaticLength;
+
+        // Without a duration of its own: what it holds (an animation runs one second).
+        internal virtual TimeSpan AutomaticLength => TimeSpan.FromSeconds(1);
 
         internal virtual object FinalValue => null;
 
@@ -119,7 +122,7 @@ namespace System.Windows.Media.Animation
 
         public TimelineCollection Children { get; } = new TimelineCollection();
 
-        internal override TimeSpan Length => Duration.HasTimeSpan ? Duration.TimeSpan : Children.Select(child => child.Length).DefaultIfEmpty().Max();
+        internal override TimeSpan AutomaticLength => Children.Select(child => child.Length).DefaultIfEmpty().Max();
 
         public static void SetTarget(Timeline timeline, DependencyObject target) => timeline.Target = target;
 
@@ -181,7 +184,7 @@ namespace System.Windows.Media.Animation
     {
         public DoubleKeyFrameCollection KeyFrames { get; } = new DoubleKeyFrameCollection();
 
-        internal override TimeSpan Length => Duration.HasTimeSpan ? Duration.TimeSpan : KeyFrames.Select(frame => frame.KeyTime.TimeSpan).DefaultIfEmpty().Max();
+        internal override TimeSpan AutomaticLength => KeyFrames.Select(frame => frame.KeyTime.TimeSpan).DefaultIfEmpty().Max();
 
         internal override object FinalValue => KeyFrames.LastOrDefault()?.Value;
     }
