@@ -57,6 +57,16 @@ namespace Crashdown.Tests
             PhoneApplicationService.Current.State[StateKeys.Bubbles] = cells;
         }
 
+        // A game with the given score whose stack stands at the top: it ends at the first new line, 4.5 s in.
+        internal static MainPage PlayAtTheTop(int score)
+        {
+            PhoneApplicationService.Current.State[StateKeys.Points] = score;
+            Board("", "", "", "", "", "", "", "", "", "", "", "0");
+            MainPage page = Play();
+            Host.Wait(4500);
+            return page;
+        }
+
         internal static CellDescriptor Of(UIElement cell) => (CellDescriptor)((Cell)cell).Tag;
 
         internal static Cell CellAt(MainPage page, int row, int column) =>

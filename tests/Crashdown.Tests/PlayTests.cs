@@ -102,11 +102,8 @@ namespace Crashdown.Tests
         public void ReachingTheTopEndsTheGameSavesTheStatisticsAndStartsANewOne()
         {
             Phone.Launch();
-            PhoneApplicationService.Current.State[StateKeys.Points] = 10;
-            Phone.Board("", "", "", "", "", "", "", "", "", "", "", "0");
-            MainPage page = Phone.Play();
+            MainPage page = Phone.PlayAtTheTop(10);
 
-            Host.Wait(4500);
             Assert.Contains("[message] New high score!: Your score: 10", Phone.Output.ToString());
             Game.Statistics saved = (Game.Statistics)IsolatedStorageSettings.ApplicationSettings["Statistics"];
             Assert.Equal((1, 10, 10, 10), (saved.Played, saved.HighScore, saved.TotalScore, saved.MostRecentScore));
@@ -115,10 +112,7 @@ namespace Crashdown.Tests
             Assert.Equal(0, ((TranslateTransform)page.CellCanvas.RenderTransform).Y);
 
             Host.Back();
-            PhoneApplicationService.Current.State[StateKeys.Points] = 4;
-            Phone.Board("", "", "", "", "", "", "", "", "", "", "", "0");
-            Phone.Play();
-            Host.Wait(4500);
+            Phone.PlayAtTheTop(4);
             Assert.Contains("[message] Game over: Your score: 4", Phone.Output.ToString());
             Assert.Equal((2, 10, 14, 4), (Game.Instance().Played, Game.Instance().HighScore, Game.Instance().TotalScore, Game.Instance().MostRecentScore));
         }

@@ -2,7 +2,6 @@ using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Phone.Shell;
 using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
@@ -10,13 +9,10 @@ namespace Crashdown.Tests
 {
     public class StatisticsTests
     {
-        // A game whose stack stands at the top ends at the first new line with the given score; Back leaves it.
+        // A game that ends with the given score; Back leaves it.
         private static void FinishAGame(int score)
         {
-            PhoneApplicationService.Current.State[StateKeys.Points] = score;
-            Phone.Board("", "", "", "", "", "", "", "", "", "", "", "0");
-            Phone.Play();
-            Host.Wait(4500);
+            Phone.PlayAtTheTop(score);
             Host.Back();
         }
 
