@@ -1,5 +1,5 @@
 // The phone: a stand-in host, not the real one. It launches Crashdown on the stand-in runtime and reads one command
-// a line: show [NAME|PATH], tap NAME|PATH, wait MS, back, home; the end of input closes the app.
+// a line: show [NAME|PATH], tap NAME|PATH, wait MS, back, home [keep]; the end of input closes the app.
 using System;
 using System.Linq;
 using System.Windows;
@@ -25,7 +25,7 @@ for (string line; Host.Running && (line = Console.ReadLine()) != null;)
     else if (command == "back")
         Host.Back();
     else if (command == "home")
-        Host.Home();
+        Host.Home(argument != "keep");
 }
 if (Host.Running)
     Host.Close();

@@ -154,8 +154,8 @@ namespace System.Windows.Controls
 
         internal void Leave() => ((Page)Content).OnNavigatedFrom(new NavigationEventArgs(Content, source));
 
-        // A new instance of the current page, as after tombstoning.
-        internal void Reload() => Show((Page)Activator.CreateInstance(Content.GetType()), source);
+        // A new instance of the current page, as after tombstoning, or the kept one.
+        internal void Reload(bool tombstone) => Show(tombstone ? (Page)Activator.CreateInstance(Content.GetType()) : (Page)Content, source);
 
         private void Show(Page page, Uri uri)
         {

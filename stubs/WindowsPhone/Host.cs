@@ -49,14 +49,14 @@ namespace System.Windows
             Wait(0);
         }
 
-        // The Start key and back into the application, as after tombstoning.
-        public static void Home()
+        // The Start key and back into the application: as after tombstoning, or with the application kept in memory.
+        public static void Home(bool tombstone = true)
         {
             Frame.Leave();
             PhoneApplicationService.Current.OnDeactivated();
             IsolatedStorageSettings.ApplicationSettings.Save();
             PhoneApplicationService.Current.OnActivated();
-            Frame.Reload();
+            Frame.Reload(tombstone);
             Wait(0);
         }
 
