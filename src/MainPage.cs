@@ -246,7 +246,7 @@ namespace Crashdown
       List<CellDescriptor> descriptors = new List<CellDescriptor>();
       foreach (Cell cell in AboutPage.GetPanelChildren(this.CellCanvas, 799, 855))
       {
-        if (cell != null)
+        if (cell != null && !((CellDescriptor) App.GetTag(cell, 318, 374)).isRemoved)
           descriptors.Add(new CellDescriptor()
           {
             col = ((CellDescriptor) App.GetTag(cell, 107, 55)).col,
@@ -284,6 +284,11 @@ namespace Crashdown
     protected override void OnNavigatedTo(NavigationEventArgs e)
     {
       base.OnNavigatedTo(e);
+      // The tick handler once (off, then on) and no cells: a kept page comes back without the handler, which
+      // OnNavigatedFrom took off, and with the cells that StartGame puts back.
+      XamlBridge.ToggleTickHandler(this.timer, new EventHandler(this.timer_Tick), 301, 356);
+      XamlBridge.ToggleTickHandler(this.timer, new EventHandler(this.timer_Tick), 517, 590);
+      AboutPage.GetPanelChildren(this.CellCanvas, 612, 668).Clear();
       StatisticsPage.SetVisibility(this.BoardGrid, Visibility.Collapsed, 283, 292);
       StartPage.SetIndeterminate(this.ProgressIndicator, true, 739, 677);
       StatisticsPage.SetVisibility(this.MenuGrid, Visibility.Visible, 13, 50);

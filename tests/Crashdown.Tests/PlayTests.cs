@@ -138,6 +138,25 @@ namespace Crashdown.Tests
             Assert.Equal(cells, Phone.Cells(page, 0));
             Assert.Equal(height, ((TranslateTransform)page.CellCanvas.RenderTransform).Y);
             Assert.Equal(("12", "Level 1", "3"), (page.ScoreText.Text, page.LevelText.Text, Phone.Find<TextBlock>("LinesLeftText").Text));
+
+            Host.Home(tombstone: false);
+            Assert.Same(page, Host.Page);
+            Assert.Equal(cells, Phone.Cells(page, 0));
+            Phone.AssertNextTickIn(page, 500);
+        }
+
+        [Fact]
+        public void LeavingTheGameRightAfterATapKeepsTheGroupRemoved()
+        {
+            Phone.Launch();
+            Phone.Board(Board);
+            MainPage page = Phone.Play();
+
+            Host.Tap(Phone.CellAt(page, 36, 0));
+            Host.Home();
+            page = (MainPage)Host.Page;
+            Assert.Equal(new[] { "36,2:1", "36,3:1", "36,4:2", "36,5:1", "36,6:2", "36,7:1", "37,3:1" }, Phone.Cells(page).Select(cell => cell.Split('@')[0]));
+            Assert.Equal(36 * 8 + 7, page.CellCanvas.Children.Count);
         }
 
         [Fact]
