@@ -18,21 +18,21 @@ namespace Levels
         {
             Levels = new XamlBridge[]
             {
-                new XamlBridge { Left = 4, Top = 4, Bottom = 3, Index = 500 },
-                new XamlBridge { Left = 5, Top = 9, Bottom = 4, Index = 450 },
-                new XamlBridge { Left = 5, Top = 13, Bottom = 4, Index = 425 },
-                new XamlBridge { Left = 5, Top = 16, Bottom = 4, Index = 400 },
-                new XamlBridge { Left = 5, Top = 16, Bottom = 5, Index = 400 },
-                new XamlBridge { Left = 6, Top = 18, Bottom = 5, Index = 390 },
-                new XamlBridge { Left = 6, Top = 20, Bottom = 5, Index = 380 },
-                new XamlBridge { Left = 6, Top = 22, Bottom = 5, Index = 370 },
-                new XamlBridge { Left = 6, Top = 24, Bottom = 5, Index = 360 },
-                new XamlBridge { Left = 6, Top = 25, Bottom = 5, Index = 350 },
-                new XamlBridge { Left = 7, Top = 26, Bottom = 5, Index = 280 },
-                new XamlBridge { Left = 8, Top = 27, Bottom = 5, Index = 260 },
-                new XamlBridge { Left = 9, Top = 28, Bottom = 5, Index = 240 },
-                new XamlBridge { Left = 10, Top = 29, Bottom = 5, Index = 220 },
-                new XamlBridge { Left = 11, Top = 30, Bottom = 5, Index = 150 }
+                new XamlBridge { StartLines = 4, Lines = 4, ColorCount = 3, Interval = 500 },
+                new XamlBridge { StartLines = 5, Lines = 9, ColorCount = 4, Interval = 450 },
+                new XamlBridge { StartLines = 5, Lines = 13, ColorCount = 4, Interval = 425 },
+                new XamlBridge { StartLines = 5, Lines = 16, ColorCount = 4, Interval = 400 },
+                new XamlBridge { StartLines = 5, Lines = 16, ColorCount = 5, Interval = 400 },
+                new XamlBridge { StartLines = 6, Lines = 18, ColorCount = 5, Interval = 390 },
+                new XamlBridge { StartLines = 6, Lines = 20, ColorCount = 5, Interval = 380 },
+                new XamlBridge { StartLines = 6, Lines = 22, ColorCount = 5, Interval = 370 },
+                new XamlBridge { StartLines = 6, Lines = 24, ColorCount = 5, Interval = 360 },
+                new XamlBridge { StartLines = 6, Lines = 25, ColorCount = 5, Interval = 350 },
+                new XamlBridge { StartLines = 7, Lines = 26, ColorCount = 5, Interval = 280 },
+                new XamlBridge { StartLines = 8, Lines = 27, ColorCount = 5, Interval = 260 },
+                new XamlBridge { StartLines = 9, Lines = 28, ColorCount = 5, Interval = 240 },
+                new XamlBridge { StartLines = 10, Lines = 29, ColorCount = 5, Interval = 220 },
+                new XamlBridge { StartLines = 11, Lines = 30, ColorCount = 5, Interval = 150 }
             };
         }
     }
@@ -174,7 +174,7 @@ namespace Crashdown
             set {
                 level = value;
                 lastScore = Score;
-                LinesLeft = CurrentLevelData().Top;
+                LinesLeft = CurrentLevelData().Lines;
                 NotifyPropertyChanged(StartPage.DecodeString(567903795));
                 NotifyPropertyChanged(StartPage.DecodeString(567903850));
                 NotifyPropertyChanged(StartPage.DecodeString(567903851));

@@ -111,7 +111,7 @@ namespace Crashdown
         return;
       }
       this.crashSound.Play();
-      if (this.nextLine >= Game.Instance().CurrentLevelData().Top)
+      if (this.nextLine >= Game.Instance().CurrentLevelData().Lines)
       {
         if (Game.Instance().CanUndo(true) && Game.Instance().Level >= 2)
         {
@@ -171,7 +171,7 @@ namespace Crashdown
         this.nextLine = 0;
         AboutPage.GetPanelChildren(this.OverlayCanvas, 337, 281).Clear();
         AboutPage.GetPanelChildren(this.CellCanvas, 284, 340).Clear();
-        RelativeAnimatingContentControl.SetTimerInterval(this.timer, Utilities.ToTimeSpan((double) Game.Instance().CurrentLevelData().Index, 149, 184), 598, 610);
+        RelativeAnimatingContentControl.SetTimerInterval(this.timer, Utilities.ToTimeSpan((double) Game.Instance().CurrentLevelData().Interval, 149, 184), 598, 610);
         Game.Instance().Level += 1;
         Cell.GetApplicationService(76, 20).State.Remove(StartPage.DecodeString(567903797));
         Cell.GetApplicationService(527, 599).State.Remove(StartPage.DecodeString(567903796));
@@ -681,7 +681,7 @@ namespace Crashdown
       if (Cell.GetApplicationService(740, 700).State.ContainsKey(StartPage.DecodeString(567903796)))
       {
         Game.Instance().LinesLeft = (int) Cell.GetApplicationService(751, 695).State[StartPage.DecodeString(567903796)];
-        this.nextLine = Game.Instance().CurrentLevelData().Top - Game.Instance().LinesLeft;
+        this.nextLine = Game.Instance().CurrentLevelData().Lines - Game.Instance().LinesLeft;
         TranslateTransform transform = new TranslateTransform();
         XamlBridge.SetTranslateY(transform, -this.cellWidth * (double) this.nextLine, 529, 564);
         this.CellCanvas.RenderTransform = (Transform) transform;
@@ -695,7 +695,7 @@ namespace Crashdown
       }
       else
       {
-        for (int row = 0; row < this.rows - this.visibleRows + Game.Instance().CurrentLevelData().Left; ++row)
+        for (int row = 0; row < this.rows - this.visibleRows + Game.Instance().CurrentLevelData().StartLines; ++row)
         {
           int bonusColumn = RelativeAnimatingContentControl.NextRandom(random, 7, 625, 566);
           for (int column = 0; column < this.columns; ++column)
@@ -710,7 +710,7 @@ namespace Crashdown
             else
               descriptors.Add(new CellDescriptor()
               {
-                colIndex = RelativeAnimatingContentControl.NextRandom(random, Game.Instance().CurrentLevelData().Bottom, 468, 403),
+                colIndex = RelativeAnimatingContentControl.NextRandom(random, Game.Instance().CurrentLevelData().ColorCount, 468, 403),
                 row = row,
                 col = column
               });
@@ -741,7 +741,7 @@ namespace Crashdown
         };
         this.CellCanvas.Children.Add((UIElement) cell);
       }
-      this.timer.Interval = TimeSpan.FromMilliseconds((double) Game.Instance().CurrentLevelData().Index);
+      this.timer.Interval = TimeSpan.FromMilliseconds((double) Game.Instance().CurrentLevelData().Interval);
       this.timer.Start();
       this.BoardGrid.Visibility = Visibility.Visible;
       this.ProgressIndicator.IsIndeterminate = false;

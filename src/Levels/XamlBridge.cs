@@ -9,10 +9,10 @@ namespace Levels
 {
 	sealed class XamlBridge
 	{
-		internal int Left;
-		internal int Top;
-		internal int Bottom;
-		internal int Index;
+		internal int StartLines;
+		internal int Lines;
+		internal int ColorCount;
+		internal int Interval;
         public XamlBridge() { }
 
 		internal static void LoadXamlComponent(object component, System.Uri resourceLocator, int key1, int key2)
