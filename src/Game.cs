@@ -39,44 +39,44 @@ namespace Levels
 
     static class Utilities
     {
-        public static System.Windows.Media.Color ToColor(this uint q)
+        public static System.Windows.Media.Color ToColor(this uint argb)
         {
             return Crashdown.MainPage.MakeColor(
-                (byte)((q & -16777216L) >> 24),
-                (byte)((q & 16711680) >> 16),
-                (byte)((q & 65280) >> 8),
-                (byte)(q & 255),
+                (byte)((argb & -16777216L) >> 24),
+                (byte)((argb & 16711680) >> 16),
+                (byte)((argb & 65280) >> 8),
+                (byte)(argb & 255),
                 122,
                 113);
         }
 
         internal static object LoadSetting(
-            System.IO.IsolatedStorage.IsolatedStorageSettings c,
-            string d,
-            int e,
-            int f)
+            System.IO.IsolatedStorage.IsolatedStorageSettings settings,
+            string key,
+            int key1,
+            int key2)
         {
-            return c[d];
+            return settings[key];
         }
 
-        internal static System.TimeSpan ToTimeSpan(double c, int d, int e)
+        internal static System.TimeSpan ToTimeSpan(double milliseconds, int key1, int key2)
         {
-            return System.TimeSpan.FromMilliseconds(c);
+            return System.TimeSpan.FromMilliseconds(milliseconds);
         }
 
-        internal static void SetText(System.Windows.Controls.TextBlock c, string d, int e, int f)
+        internal static void SetText(System.Windows.Controls.TextBlock textBlock, string text, int key1, int key2)
         {
-            c.Text = d;
+            textBlock.Text = text;
         }
 
-        internal static System.TimeSpan DateDifference(System.DateTime c, System.DateTime d, int e, int f)
+        internal static System.TimeSpan DateDifference(System.DateTime end, System.DateTime start, int key1, int key2)
         {
-            return c - d;
+            return end - start;
         }
 
-        internal static char CharAt(string c, int d, int e, int f)
+        internal static char CharAt(string text, int index, int key1, int key2)
         {
-            return c[d];
+            return text[index];
         }
     }
 }
@@ -119,9 +119,9 @@ namespace Crashdown
         private double progress;
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void SetProgress(double q)
+        internal void SetProgress(double value)
         {
-            progress = q;
+            progress = value;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -308,7 +308,7 @@ namespace Crashdown
             statistics.HighScore = HighScore;
             statistics.TotalScore = TotalScore;
             statistics.MostRecentScore = MostRecentScore;
-            if (!MainPage.RemoveSetting(settings,
+            if (!MainPage.ContainsOrRemoveSetting(settings,
                 StartPage.DecodeString(567903842),
                 280,
                 322)) {
@@ -324,7 +324,7 @@ namespace Crashdown
         {
             IsolatedStorageSettings settings = Cell.GetAppSettings(827, 837);
             Game.Statistics statistics = default(Game.Statistics);
-            if (MainPage.RemoveSetting(settings,
+            if (MainPage.ContainsOrRemoveSetting(settings,
                 StartPage.DecodeString(567903842),
                 708,
                 670)) {
@@ -345,11 +345,11 @@ namespace Crashdown
         {
             IsolatedStorageSettings settings = Cell.GetAppSettings(175, 209);
             Game.Statistics statistics = default(Game.Statistics);
-            if (MainPage.RemoveSetting(settings,
+            if (MainPage.ContainsOrRemoveSetting(settings,
                 StartPage.DecodeString(567903842),
                 413,
                 455)) {
-                MainPage.RemoveSetting(
+                MainPage.ContainsOrRemoveSetting(
                     settings,
                     StartPage.DecodeString(567903842),
                     412,
@@ -394,7 +394,7 @@ namespace Crashdown
             {
             }
 
-            public void OnAnimationTick(object q, System.EventArgs g)
+            public void OnAnimationTick(object sender, System.EventArgs e)
             {
                 System.TimeSpan timeSpan = Utilities.DateDifference(
                     MainPage.GetNow(122, 113),

@@ -753,9 +753,9 @@ namespace Crashdown
       HowToPlayPage.PlayOrStopStoryboard(this.shiftStoryboard, 352, 314);
     }
 
-    internal static bool RemoveSetting(IsolatedStorageSettings settings, string key, int first, int second)
+    internal static bool ContainsOrRemoveSetting(IsolatedStorageSettings settings, string key, int key1, int key2)
     {
-      switch (second ^ first)
+      switch (key2 ^ key1)
       {
         case 90:
           return settings.Contains(key);
@@ -767,27 +767,27 @@ namespace Crashdown
       }
     }
 
-    internal static object FindElement(FrameworkElement element, string name, int first, int second)
+    internal static object FindElement(FrameworkElement element, string name, int key1, int key2)
     {
-      if ((second ^ first) == 26)
+      if ((key2 ^ key1) == 26)
         return element.FindName(name);
       while (true)
       {
       }
     }
 
-    internal static bool PlaySound(SoundEffect sound, int first, int second)
+    internal static bool PlaySound(SoundEffect sound, int key1, int key2)
     {
-      if ((second ^ first) == 119)
+      if ((key2 ^ key1) == 119)
         return sound.Play();
       while (true)
       {
       }
     }
 
-    internal static void SetRenderTransform(UIElement element, Transform transform, int first, int second)
+    internal static void SetRenderTransform(UIElement element, Transform transform, int key1, int key2)
     {
-      if ((second ^ first) == 108)
+      if ((key2 ^ key1) == 108)
       {
         element.RenderTransform = transform;
         return;
@@ -797,9 +797,9 @@ namespace Crashdown
       }
     }
 
-    internal static void SetDuration(Timeline timeline, Duration duration, int first, int second)
+    internal static void SetDuration(Timeline timeline, Duration duration, int key1, int key2)
     {
-      if ((second ^ first) == 111)
+      if ((key2 ^ key1) == 111)
       {
         timeline.Duration = duration;
         return;
@@ -809,9 +809,9 @@ namespace Crashdown
       }
     }
 
-    internal static void SetFill(Shape shape, Brush brush, int first, int second)
+    internal static void SetFill(Shape shape, Brush brush, int key1, int key2)
     {
-      if ((second ^ first) == 64)
+      if ((key2 ^ key1) == 64)
       {
         shape.Fill = brush;
         return;
@@ -821,9 +821,9 @@ namespace Crashdown
       }
     }
 
-    internal static void SetEnabled(Control control, bool enabled, int first, int second)
+    internal static void SetEnabled(Control control, bool enabled, int key1, int key2)
     {
-      if ((second ^ first) == 109)
+      if ((key2 ^ key1) == 109)
       {
         control.IsEnabled = enabled;
         return;
@@ -833,27 +833,27 @@ namespace Crashdown
       }
     }
 
-    internal static Color MakeColor(byte a, byte r, byte g, byte b, int first, int second)
+    internal static Color MakeColor(byte a, byte r, byte g, byte b, int key1, int key2)
     {
-      if ((second ^ first) == 11)
+      if ((key2 ^ key1) == 11)
         return Color.FromArgb(a, r, g, b);
       while (true)
       {
       }
     }
 
-    internal static DateTime GetNow(int first, int second)
+    internal static DateTime GetNow(int key1, int key2)
     {
-      if ((second ^ first) == 11)
+      if ((key2 ^ key1) == 11)
         return DateTime.Now;
       while (true)
       {
       }
     }
 
-    internal static string Concat(string left, string right, int first, int second)
+    internal static string Concat(string left, string right, int key1, int key2)
     {
-      if ((second ^ first) == 11)
+      if ((key2 ^ key1) == 11)
         return left + right;
       while (true)
       {

@@ -71,7 +71,7 @@ namespace Levels
 			return System.Windows.Markup.XamlReader.Load(xaml);
 		}
 
-		internal static System.Delegate CombineDelegates(System.Delegate source, System.Delegate value, int key1, int key2)
+		internal static System.Delegate CombineOrRemoveDelegates(System.Delegate source, System.Delegate value, int key1, int key2)
 		{
 			if ((key2 ^ key1) == 19)
 			{
