@@ -42,8 +42,7 @@ namespace Crashdown
 
         private void Back_Image_Tap(object sender, RoutedEventArgs e)
         {
-            NavigationService nav = ((PhoneApplicationPage)this).NavigationService;
-            nav.GoBack();
+            NavigationService.GoBack();
         }
 
         private void Fire_Image_Tap(object sender, RoutedEventArgs e)

@@ -26,8 +26,7 @@ namespace Crashdown
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            NavigationService nav = ((PhoneApplicationPage)this).NavigationService;
-            nav.GoBack();
+            NavigationService.GoBack();
         }
 
         #endregion

@@ -105,8 +105,8 @@ namespace Crashdown
         }
         else
           preview.SetForeground(this.colors[colorIndex]);
-        preview.SetValue(Canvas.LeftProperty, (object) ((double) this.nextColumn++ * this.cellWidth + 3.0));
-        preview.SetValue(Canvas.TopProperty, (object) -1.0);
+        preview.SetValue(Canvas.LeftProperty, this.nextColumn++ * this.cellWidth + 3.0);
+        preview.SetValue(Canvas.TopProperty, -1.0);
         this.OverlayCanvas.Children.Add(preview);
         return;
       }
@@ -171,13 +171,13 @@ namespace Crashdown
         this.nextLine = 0;
         AboutPage.GetPanelChildren(this.OverlayCanvas, 337, 281).Clear();
         AboutPage.GetPanelChildren(this.CellCanvas, 284, 340).Clear();
-        RelativeAnimatingContentControl.SetTimerInterval(this.timer, Utilities.ToTimeSpan((double) Game.Instance().CurrentLevelData().Interval, 149, 184), 598, 610);
+        RelativeAnimatingContentControl.SetTimerInterval(this.timer, Utilities.ToTimeSpan(Game.Instance().CurrentLevelData().Interval, 149, 184), 598, 610);
         Game.Instance().Level += 1;
         Cell.GetApplicationService(76, 20).State.Remove(StartPage.DecodeString(567903797));
         Cell.GetApplicationService(527, 599).State.Remove(StartPage.DecodeString(567903796));
         Cell.GetApplicationService(394, 466).State.Remove(StartPage.DecodeString(567903795));
         Cell.GetApplicationService(650, 722).State.Remove(StartPage.DecodeString(567903794));
-        this.CellCanvas.RenderTransform = (Transform) new TranslateTransform();
+        this.CellCanvas.RenderTransform = new TranslateTransform();
         AboutPage.GetPanelChildren(this.CellCanvas, 436, 508).Clear();
         HowToPlayPage.StopTimer(this.timer, 439, 426);
         this.StopAnimations();
@@ -186,8 +186,8 @@ namespace Crashdown
       }
       Game.Instance().LinesLeft -= 1;
       TranslateTransform transform = new TranslateTransform();
-      XamlBridge.SetTranslateY(transform, -this.cellWidth * (double) ++this.nextLine, 294, 259);
-      this.CellCanvas.RenderTransform = (Transform) transform;
+      XamlBridge.SetTranslateY(transform, -this.cellWidth * ++this.nextLine, 294, 259);
+      this.CellCanvas.RenderTransform = transform;
       AboutPage.GetPanelChildren(this.OverlayCanvas, 482, 426).Clear();
       this.nextColumn = 0;
       int highestRow = 0;
@@ -222,7 +222,7 @@ namespace Crashdown
       Game.Instance().TotalScore += Game.Instance().Score;
       Game.Instance().MostRecentScore = Game.Instance().Score;
       Game.Instance().SaveStatistics();
-      StartPage.ShowMessage(App.FormatString(StartPage.DecodeString(567903792), (object) Game.Instance().Score, 584, 590), title, MessageBoxButton.OK, 791, 848);
+      StartPage.ShowMessage(App.FormatString(StartPage.DecodeString(567903792), Game.Instance().Score, 584, 590), title, MessageBoxButton.OK, 791, 848);
       Game.Instance().Level = 1;
       Game.Instance().Score = 0;
       Cell.GetApplicationService(86, 14).State.Remove(StartPage.DecodeString(567903797));
@@ -230,7 +230,7 @@ namespace Crashdown
       Cell.GetApplicationService(122, 34).State.Remove(StartPage.DecodeString(567903795));
       Cell.GetApplicationService(602, 514).State.Remove(StartPage.DecodeString(567903794));
       this.nextLine = 0;
-      this.CellCanvas.RenderTransform = (Transform) new TranslateTransform();
+      this.CellCanvas.RenderTransform = new TranslateTransform();
       this.CellCanvas.Children.Clear();
       this.BoardGrid.Visibility = Visibility.Collapsed;
       this.timer.Stop();
@@ -256,21 +256,21 @@ namespace Crashdown
           });
       }
       if (Cell.GetApplicationService(451, 411).State.ContainsKey(StartPage.DecodeString(567903794)))
-        Cell.GetApplicationService(449, 409).State[StartPage.DecodeString(567903794)] = (object) descriptors;
+        Cell.GetApplicationService(449, 409).State[StartPage.DecodeString(567903794)] = descriptors;
       else
-        Cell.GetApplicationService(411, 451).State.Add(StartPage.DecodeString(567903794), (object) descriptors);
+        Cell.GetApplicationService(411, 451).State.Add(StartPage.DecodeString(567903794), descriptors);
       if (Cell.GetApplicationService(160, 248).State.ContainsKey(XamlBridge.DescribeObject(StartPage.DecodeString(567903797), 676, 732)))
-        Cell.GetApplicationService(573, 613).State[XamlBridge.DescribeObject(StartPage.DecodeString(567903797), 955, 963)] = (object) Game.Instance().Score;
+        Cell.GetApplicationService(573, 613).State[XamlBridge.DescribeObject(StartPage.DecodeString(567903797), 955, 963)] = Game.Instance().Score;
       else
-        Cell.GetApplicationService(645, 733).State.Add(XamlBridge.DescribeObject(StartPage.DecodeString(567903797), 589, 565), (object) Game.Instance().Score);
+        Cell.GetApplicationService(645, 733).State.Add(XamlBridge.DescribeObject(StartPage.DecodeString(567903797), 589, 565), Game.Instance().Score);
       if (Cell.GetApplicationService(927, 967).State.ContainsKey(XamlBridge.DescribeObject(StartPage.DecodeString(567903796), 45, 85)))
-        Cell.GetApplicationService(1011, 939).State[XamlBridge.DescribeObject(StartPage.DecodeString(567903796), 811, 851)] = (object) Game.Instance().LinesLeft;
+        Cell.GetApplicationService(1011, 939).State[XamlBridge.DescribeObject(StartPage.DecodeString(567903796), 811, 851)] = Game.Instance().LinesLeft;
       else
-        Cell.GetApplicationService(116, 44).State.Add(XamlBridge.DescribeObject(StartPage.DecodeString(567903796), 463, 439), (object) Game.Instance().LinesLeft);
+        Cell.GetApplicationService(116, 44).State.Add(XamlBridge.DescribeObject(StartPage.DecodeString(567903796), 463, 439), Game.Instance().LinesLeft);
       if (PhoneApplicationService.Current.State.ContainsKey(StartPage.DecodeString(567903795)))
-        PhoneApplicationService.Current.State[StartPage.DecodeString(567903795)] = (object) Game.Instance().Level;
+        PhoneApplicationService.Current.State[StartPage.DecodeString(567903795)] = Game.Instance().Level;
       else
-        PhoneApplicationService.Current.State.Add(StartPage.DecodeString(567903795), (object) Game.Instance().Level);
+        PhoneApplicationService.Current.State.Add(StartPage.DecodeString(567903795), Game.Instance().Level);
       if (Game.Instance().CanUndo(true))
       {
         if (PhoneApplicationService.Current.State.ContainsKey(StartPage.DecodeString(567903756)))
@@ -322,8 +322,8 @@ namespace Crashdown
           {
             ((CellDescriptor) App.GetTag(cells[row, column], 117, 41)).row = newRow;
             cells[row, column].Storyboard = new Storyboard();
-            RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.LeftProperty, (object) ((double) column * this.cellWidth + 6.0), 932, 960);
-            RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.TopProperty, (object) (HowToPlayPage.GetElementSize(this.CellCanvas, 556, 639) - (double) newRow * this.cellHeight - this.cellHeight), 699, 735);
+            RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.LeftProperty, column * this.cellWidth + 6.0, 932, 960);
+            RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.TopProperty, HowToPlayPage.GetElementSize(this.CellCanvas, 556, 639) - newRow * this.cellHeight - this.cellHeight, 699, 735);
             ++newRow;
           }
         }
@@ -347,7 +347,7 @@ namespace Crashdown
             if (cells[row, column] != null)
             {
               ((CellDescriptor) App.GetTag(cells[row, column], 848, 780)).col = target;
-              RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.LeftProperty, (object) ((double) target * this.cellWidth + 6.0), 718, 682);
+              RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.LeftProperty, target * this.cellWidth + 6.0, 718, 682);
             }
           }
           --target;
@@ -372,7 +372,7 @@ namespace Crashdown
             if (cells[row, column] != null)
             {
               ((CellDescriptor) App.GetTag(cells[row, column], 1011, 943)).col = target;
-              RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.LeftProperty, (object) ((double) target * this.cellWidth + 6.0), 470, 434);
+              RelativeAnimatingContentControl.SetElementValue(cells[row, column], Canvas.LeftProperty, target * this.cellWidth + 6.0, 470, 434);
             }
           }
           ++target;
@@ -469,52 +469,52 @@ namespace Crashdown
         RelativeAnimatingContentControl.SetScaleValue(scale, 1.0, 929, 935);
         RelativeAnimatingContentControl.SetScaleValue(scale, 20.0, 980, 979);
         RelativeAnimatingContentControl.SetScaleValue(scale, 20.0, 813, 805);
-        cell.RenderTransform = (Transform) scale;
+        cell.RenderTransform = scale;
         DoubleAnimation shrinkX = new DoubleAnimation();
-        shrinkX.From = new double?(1.0);
-        shrinkX.To = new double?(0.1);
+        shrinkX.From = 1.0;
+        shrinkX.To = 0.1;
         shrinkX.Duration = App.ToDuration(Utilities.ToTimeSpan(200.0, 568, 533), 514, 556);
         DoubleAnimation shrinkY = new DoubleAnimation();
-        shrinkY.From = new double?(1.0);
-        shrinkY.To = new double?(0.1);
+        shrinkY.From = 1.0;
+        shrinkY.To = 0.1;
         shrinkY.Duration = App.ToDuration(Utilities.ToTimeSpan(200.0, 405, 440), 1000, 966);
         XamlBridge.SetAnimationTarget(shrinkX, scale, 552, 540);
         XamlBridge.SetAnimationTarget(shrinkY, scale, 892, 840);
-        App.SetStoryboardTarget(shrinkX, new PropertyPath((object) ScaleTransform.ScaleXProperty), 630, 553);
-        App.SetStoryboardTarget(shrinkY, new PropertyPath((object) ScaleTransform.ScaleYProperty), 508, 419);
-        Cell.GetChildren(this.removeStoryboard, 935, 979).Add((Timeline) shrinkX);
-        Cell.GetChildren(this.removeStoryboard, 169, 221).Add((Timeline) shrinkY);
+        App.SetStoryboardTarget(shrinkX, new PropertyPath(ScaleTransform.ScaleXProperty), 630, 553);
+        App.SetStoryboardTarget(shrinkY, new PropertyPath(ScaleTransform.ScaleYProperty), 508, 419);
+        Cell.GetChildren(this.removeStoryboard, 935, 979).Add(shrinkX);
+        Cell.GetChildren(this.removeStoryboard, 169, 221).Add(shrinkY);
         ((CellDescriptor) App.GetTag(cell, 465, 397)).toRemove = true;
         ((CellDescriptor) App.GetTag(cell, 815, 883)).isRemoved = true;
       }
       HowToPlayPage.PlayOrStopStoryboard(this.removeStoryboard, 253, 167);
       StatisticsPage.SetVisibility(this.MessageText, Visibility.Visible, 159, 160);
-      Utilities.SetText(this.MessageText, App.FormatString(StartPage.DecodeString(567903755), (object) ((count - 1) * count), 259, 261), 55, 18);
-      RelativeAnimatingContentControl.SetElementValue(this.MessageText, Canvas.LeftProperty, (object) 200.0, 357, 257);
-      RelativeAnimatingContentControl.SetElementValue(this.MessageText, Canvas.TopProperty, (object) 100.0, 377, 285);
+      Utilities.SetText(this.MessageText, App.FormatString(StartPage.DecodeString(567903755), (count - 1) * count, 259, 261), 55, 18);
+      RelativeAnimatingContentControl.SetElementValue(this.MessageText, Canvas.LeftProperty, 200.0, 357, 257);
+      RelativeAnimatingContentControl.SetElementValue(this.MessageText, Canvas.TopProperty, 100.0, 377, 285);
       ScaleTransform messageScale = new ScaleTransform();
       RelativeAnimatingContentControl.SetScaleValue(messageScale, 1.0, 640, 645);
       RelativeAnimatingContentControl.SetScaleValue(messageScale, 1.0, 213, 211);
       RelativeAnimatingContentControl.SetScaleValue(messageScale, 40.0, 127, 120);
       RelativeAnimatingContentControl.SetScaleValue(messageScale, 40.0, 48, 56);
-      this.MessageText.RenderTransform = (Transform) messageScale;
+      this.MessageText.RenderTransform = messageScale;
       if (this.messageStoryboard != null)
         HowToPlayPage.PlayOrStopStoryboard(this.messageStoryboard, 230, 189);
       this.messageStoryboard = new Storyboard();
       DoubleAnimation growX = new DoubleAnimation();
-      growX.From = new double?(1.0);
-      growX.To = new double?(2.0);
+      growX.From = 1.0;
+      growX.To = 2.0;
       growX.Duration = App.ToDuration(Utilities.ToTimeSpan(500.0, 436, 409), 460, 482);
       DoubleAnimation growY = new DoubleAnimation();
-      growY.From = new double?(1.0);
-      growY.To = new double?(2.0);
+      growY.From = 1.0;
+      growY.To = 2.0;
       growY.Duration = App.ToDuration(Utilities.ToTimeSpan(500.0, 1017, 980), 983, 1017);
       XamlBridge.SetAnimationTarget(growX, messageScale, 502, 450);
-      App.SetStoryboardTarget(growX, new PropertyPath((object) ScaleTransform.ScaleXProperty), 254, 161);
+      App.SetStoryboardTarget(growX, new PropertyPath(ScaleTransform.ScaleXProperty), 254, 161);
       XamlBridge.SetAnimationTarget(growY, messageScale, 277, 289);
-      App.SetStoryboardTarget(growY, new PropertyPath((object) ScaleTransform.ScaleYProperty), 556, 627);
-      Cell.GetChildren(this.messageStoryboard, 307, 327).Add((Timeline) growX);
-      Cell.GetChildren(this.messageStoryboard, 86, 34).Add((Timeline) growY);
+      App.SetStoryboardTarget(growY, new PropertyPath(ScaleTransform.ScaleYProperty), 556, 627);
+      Cell.GetChildren(this.messageStoryboard, 307, 327).Add(growX);
+      Cell.GetChildren(this.messageStoryboard, 86, 34).Add(growY);
       Cell.AddCompletedHandler(this.messageStoryboard, (s, args) => StatisticsPage.SetVisibility(this.MessageText, Visibility.Collapsed, 705, 766), 643, 654);
       HowToPlayPage.PlayOrStopStoryboard(this.messageStoryboard, 717, 663);
       cells = new Cell[this.rows, this.columns];
@@ -537,12 +537,12 @@ namespace Crashdown
             {
               DoubleAnimationUsingKeyFrames fall = new DoubleAnimationUsingKeyFrames();
               LinearDoubleKeyFrame keyFrame = new LinearDoubleKeyFrame();
-              keyFrame.Value = HowToPlayPage.GetElementSize(this.CellCanvas, 113, 34) - (double) newRow * this.cellHeight - this.cellHeight;
-              keyFrame.KeyTime = (KeyTime) TimeSpan.FromMilliseconds(200.0);
-              fall.KeyFrames.Add((DoubleKeyFrame) keyFrame);
-              Storyboard.SetTarget((Timeline) fall, (DependencyObject) cells[row, column]);
-              Storyboard.SetTargetProperty((Timeline) fall, new PropertyPath((object) Canvas.TopProperty));
-              this.dropStoryboard.Children.Add((Timeline) fall);
+              keyFrame.Value = HowToPlayPage.GetElementSize(this.CellCanvas, 113, 34) - newRow * this.cellHeight - this.cellHeight;
+              keyFrame.KeyTime = TimeSpan.FromMilliseconds(200.0);
+              fall.KeyFrames.Add(keyFrame);
+              Storyboard.SetTarget(fall, cells[row, column]);
+              Storyboard.SetTargetProperty(fall, new PropertyPath(Canvas.TopProperty));
+              this.dropStoryboard.Children.Add(fall);
             }
             ++newRow;
           }
@@ -575,11 +575,11 @@ namespace Crashdown
             {
               ((CellDescriptor) cells[row, column].Tag).col = target;
               DoubleAnimation animation = new DoubleAnimation();
-              animation.Duration = (Duration) TimeSpan.FromMilliseconds(200.0);
-              animation.To = new double?((double) target * this.cellWidth + 6.0);
-              Storyboard.SetTarget((Timeline) animation, (DependencyObject) cells[row, column]);
-              Storyboard.SetTargetProperty((Timeline) animation, new PropertyPath((object) Canvas.LeftProperty));
-              this.shiftStoryboard.Children.Add((Timeline) animation);
+              animation.Duration = TimeSpan.FromMilliseconds(200.0);
+              animation.To = target * this.cellWidth + 6.0;
+              Storyboard.SetTarget(animation, cells[row, column]);
+              Storyboard.SetTargetProperty(animation, new PropertyPath(Canvas.LeftProperty));
+              this.shiftStoryboard.Children.Add(animation);
             }
           }
           --target;
@@ -605,11 +605,11 @@ namespace Crashdown
             {
               ((CellDescriptor) cells[row, column].Tag).col = target;
               DoubleAnimation animation = new DoubleAnimation();
-              animation.Duration = (Duration) TimeSpan.FromMilliseconds(200.0);
-              animation.To = new double?((double) target * this.cellWidth + 6.0);
-              Storyboard.SetTarget((Timeline) animation, (DependencyObject) cells[row, column]);
-              Storyboard.SetTargetProperty((Timeline) animation, new PropertyPath((object) Canvas.LeftProperty));
-              this.shiftStoryboard.Children.Add((Timeline) animation);
+              animation.Duration = TimeSpan.FromMilliseconds(200.0);
+              animation.To = target * this.cellWidth + 6.0;
+              Storyboard.SetTarget(animation, cells[row, column]);
+              Storyboard.SetTargetProperty(animation, new PropertyPath(Canvas.LeftProperty));
+              this.shiftStoryboard.Children.Add(animation);
             }
           }
           ++target;
@@ -619,7 +619,7 @@ namespace Crashdown
       this.removeStoryboard.Completed += (s, args) =>
       {
         foreach (Cell cell in removedCells)
-          AboutPage.GetPanelChildren(this.CellCanvas, 636, 564).Remove((UIElement) cell);
+          AboutPage.GetPanelChildren(this.CellCanvas, 636, 564).Remove(cell);
         this.dropStoryboard.Begin();
       };
     }
@@ -644,7 +644,7 @@ namespace Crashdown
       if (this._contentLoaded)
         return;
       this._contentLoaded = true;
-      XamlBridge.LoadXamlComponent((object) this, new Uri(StartPage.DecodeString(567903754), UriKind.Relative), 961, 923);
+      XamlBridge.LoadXamlComponent(this, new Uri(StartPage.DecodeString(567903754), UriKind.Relative), 961, 923);
       this.RootGrid = (Grid) this.FindName(StartPage.DecodeString(567903753));
       this.MenuGrid = (Grid) this.FindName(StartPage.DecodeString(567903752));
       this.ProgressIndicator = (ProgressBar) this.FindName(StartPage.DecodeString(567903751));
@@ -665,13 +665,13 @@ namespace Crashdown
     private void StartGame()
     {
       this.columns = 8;
-      this.cellWidth = 468.0 / (double) this.columns;
+      this.cellWidth = 468.0 / this.columns;
       this.cellWidth -= 3.0;
       this.cellHeight = this.cellWidth;
       this.rows = 12;
       this.visibleRows = this.rows;
       this.rows = 48;
-      AboutPage.SetWidthOrHeight(this.CellCanvas, this.cellHeight * (double) this.rows, 389, 482);
+      AboutPage.SetWidthOrHeight(this.CellCanvas, this.cellHeight * this.rows, 389, 482);
       if (Game.Instance().CanUndo(true) && Cell.GetApplicationService(680, 752).State.ContainsKey(StartPage.DecodeString(567903756)))
         Game.Instance().Moves = (int) Cell.GetApplicationService(4, 92).State[StartPage.DecodeString(567903756)];
       if (Cell.GetApplicationService(525, 597).State.ContainsKey(StartPage.DecodeString(567903797)))
@@ -683,8 +683,8 @@ namespace Crashdown
         Game.Instance().LinesLeft = (int) Cell.GetApplicationService(751, 695).State[StartPage.DecodeString(567903796)];
         this.nextLine = Game.Instance().CurrentLevelData().Lines - Game.Instance().LinesLeft;
         TranslateTransform transform = new TranslateTransform();
-        XamlBridge.SetTranslateY(transform, -this.cellWidth * (double) this.nextLine, 529, 564);
-        this.CellCanvas.RenderTransform = (Transform) transform;
+        XamlBridge.SetTranslateY(transform, -this.cellWidth * this.nextLine, 529, 564);
+        this.CellCanvas.RenderTransform = transform;
       }
       Random random = new Random();
       List<CellDescriptor> descriptors = new List<CellDescriptor>();
@@ -729,19 +729,19 @@ namespace Crashdown
         }
         else
           cell.SetForeground(this.colors[descriptor.colIndex]);
-        RelativeAnimatingContentControl.SetElementValue(cell, Canvas.LeftProperty, (object) ((double) descriptor.col * this.cellWidth + 6.0), 945, 981);
-        cell.SetValue(Canvas.TopProperty, (object) (HowToPlayPage.GetElementSize(this.CellCanvas, 317, 366) - (double) descriptor.row * this.cellHeight - this.cellHeight - 3.0));
+        RelativeAnimatingContentControl.SetElementValue(cell, Canvas.LeftProperty, descriptor.col * this.cellWidth + 6.0, 945, 981);
+        cell.SetValue(Canvas.TopProperty, HowToPlayPage.GetElementSize(this.CellCanvas, 317, 366) - descriptor.row * this.cellHeight - this.cellHeight - 3.0);
         cell.MouseLeftButtonDown += new MouseButtonEventHandler(this.cell_MouseLeftButtonDown);
-        cell.Tag = (object) new CellDescriptor()
+        cell.Tag = new CellDescriptor()
         {
           row = descriptor.row,
           col = descriptor.col,
           colIndex = descriptor.colIndex,
           toRemove = false
         };
-        this.CellCanvas.Children.Add((UIElement) cell);
+        this.CellCanvas.Children.Add(cell);
       }
-      this.timer.Interval = TimeSpan.FromMilliseconds((double) Game.Instance().CurrentLevelData().Interval);
+      this.timer.Interval = TimeSpan.FromMilliseconds(Game.Instance().CurrentLevelData().Interval);
       this.timer.Start();
       this.BoardGrid.Visibility = Visibility.Visible;
       this.ProgressIndicator.IsIndeterminate = false;

@@ -20,7 +20,7 @@ namespace Crashdown
       if (this._contentLoaded)
         return;
       this._contentLoaded = true;
-      XamlBridge.LoadXamlComponent((object) this, new Uri("/Crashdown;component/StartPage.xaml", UriKind.Relative), 961, 923);
+      XamlBridge.LoadXamlComponent(this, new Uri("/Crashdown;component/StartPage.xaml", UriKind.Relative), 961, 923);
     }
 
     internal static void SetDataContext(FrameworkElement element, object context, int key1, int key2)
