@@ -79,7 +79,7 @@ namespace Crashdown
     private void timer_Tick(object sender, EventArgs e)
     {
       HowToPlayPage.UpdateFrameworkDispatcher(598, 513);
-      if (this.nextColumn != 8)
+      if (this.nextColumn != this.columns)
       {
         Cell preview = new Cell();
         preview.Width = this.cellWidth;
@@ -200,7 +200,7 @@ namespace Crashdown
             highestRow = row;
         }
       }
-      if (highestRow + this.nextLine >= 48)
+      if (highestRow + this.nextLine >= this.rows)
       {
         StatisticsPage.SetVisibility(this.InfoGrid, Visibility.Visible, 472, 487);
         this.Dispatcher.BeginInvoke(() => this.GameOver());
